@@ -7,7 +7,9 @@ using Xunit;
 public class ViewerTests
 {
     // Each test plays a scene of its own.
-    public ViewerTests()
+    public ViewerTests() => Clear();
+
+    static void Clear()
     {
         foreach (var o in UnityEngine.Object.FindObjectsOfType<GameObject>(true)) UnityEngine.Object.DestroyImmediate(o);
     }
@@ -81,7 +83,7 @@ public class ViewerTests
                      frames.Skip(2).Select(f => f.Substring(f.IndexOf('['), f.IndexOf(']') - f.IndexOf('[') + 1)));
 
         // With no models, N and B do nothing.
-        foreach (var o in UnityEngine.Object.FindObjectsOfType<GameObject>(true)) UnityEngine.Object.DestroyImmediate(o);
+        Clear();
         Project.Build();
         Assert.All(Play("N\nB"), f => Assert.EndsWith("models [] floor 0", f));
     }
