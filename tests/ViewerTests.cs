@@ -24,6 +24,9 @@ public class ViewerTests
 
     static string Camera(string frame) => frame.Substring(0, frame.IndexOf(" models"));
 
+    // The names of the shown models.
+    static string Models(string frame) => frame.Substring(frame.IndexOf('[') + 1).Split(']')[0];
+
     [Fact]
     public void LoadingLaysOutEachWindowsModelOnACheckeredFloor()
     {
@@ -77,10 +80,10 @@ public class ViewerTests
         Project.Build("Cube.obj", "Ball.fbx", "Tree.dae");
         var frames = Play("H\nF\nN\nN\n\nN\n\nN\n\nN\nB\n\nB");
         Assert.Equal(new[] { "0", "6" }, frames.Take(2).Select(f => f.Substring(f.LastIndexOf(' ') + 1)));
-        var all = frames[0].Substring(frames[0].IndexOf('[') + 1).Split(']')[0].Split(", ");
-        string[] shown = { all[0], all[0], all[0], all[1], all[1], all[2], all[2], "*", all[2], all[2], all[1] };
-        Assert.Equal(shown.Select(s => "[" + (s == "*" ? string.Join(", ", all) : s) + "]"),
-                     frames.Skip(2).Select(f => f.Substring(f.IndexOf('['), f.IndexOf(']') - f.IndexOf('[') + 1)));
+        var every = Models(frames[0]);
+        var all = every.Split(", ");
+        Assert.Equal(new[] { all[0], all[0], all[0], all[1], all[1], all[2], all[2], every, all[2], all[2], all[1] },
+                     frames.Skip(2).Select(Models));
 
         // With no models, N and B do nothing.
         Clear();
