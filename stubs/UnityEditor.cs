@@ -25,7 +25,9 @@ namespace UnityEditor
         internal static readonly Dictionary<string, AssetImporter> importers = new Dictionary<string, AssetImporter>();
         internal string assetPath;
 
-        public string assetBundleName { get; set; }
+        // Unity keeps a bundle's name in lower case.
+        string _assetBundleName;
+        public string assetBundleName { get => _assetBundleName; set => _assetBundleName = value?.ToLowerInvariant(); }
 
         public static AssetImporter GetAtPath(string path)
         {
@@ -69,7 +71,7 @@ namespace UnityEditor
     public static class BuildPipeline
     {
         // Writes one file per assetBundleName set on the importers of this project's models, named
-        // exactly that name.
+        // that (lower-case) name.
         public static void BuildAssetBundles(string outputPath, BuildAssetBundleOptions options, BuildTarget target)
         {
             var project = Application.dataPath + Path.DirectorySeparatorChar;

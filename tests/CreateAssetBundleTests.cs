@@ -10,6 +10,7 @@ public class CreateAssetBundleTests
     public void CreateBuildsAWindowsAndAMacBundlePerModel()
     {
         Project.Build("Cube.obj", "sub/Ball.fbx", "Tree.dae", "readme.txt");
+        Project.Run(() => { CreateAssetBundle.Create(); return 0; }); // again, over the bundles of the first run
         var bundles = Directory.GetFiles(Path.Combine(Project.Root, "Assets/AssetBundles")).Select(Path.GetFileName);
         Assert.Equal(new[] { "Ball.MacAsset", "Ball.WinAsset", "Cube.MacAsset", "Cube.WinAsset", "Tree.MacAsset", "Tree.WinAsset" },
                      bundles.OrderBy(n => n, StringComparer.Ordinal));

@@ -209,7 +209,7 @@ public class CreateAssetBundle {
 
     public static void Create() {
         string[] patterns = { "*.fbx", "*.dae", "*.3ds", "*.dxf", "*.obj" };
-        var paths = new System.Collections.Generic.List<string>();
+        var paths = new System.Collections.Generic.HashSet<string>();
         var build_assetbundle_options = MyGetBuildAssetBundleOptions();
         Debug.Log($"BuildAssetBundleOptions=0x{build_assetbundle_options.ToString("X")}");
         Debug.Log($"CreateAssetBundle for Windows.");
@@ -237,8 +237,8 @@ public class CreateAssetBundle {
         								BuildTarget.StandaloneWindows);
         foreach (var path in paths) {
             var new_path = System.IO.Path.Combine(assetBundleDirectory, path);
-            var new_name = new System.IO.FileInfo(new_path);
-            new_name.MoveTo(new_path);
+            var new_name = new System.IO.FileInfo(System.IO.Path.Combine(assetBundleDirectory, path.ToLower()));
+            new_name.MoveTo(new_path, true);
         }
 
         Debug.Log($"CreateAssetBundle for OSX.");
@@ -263,8 +263,8 @@ public class CreateAssetBundle {
         								BuildTarget.StandaloneOSX);
         foreach (var path in paths) {
             var new_path = System.IO.Path.Combine(assetBundleDirectory, path);
-            var new_name = new System.IO.FileInfo(new_path);
-            new_name.MoveTo(new_path);
+            var new_name = new System.IO.FileInfo(System.IO.Path.Combine(assetBundleDirectory, path.ToLower()));
+            new_name.MoveTo(new_path, true);
         }
 
         Debug.Log($"CreateAssetBundle.Exit");
