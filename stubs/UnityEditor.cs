@@ -16,7 +16,13 @@ namespace UnityEditor
     public enum ModelImporterTangents { Import, CalculateLegacy, None, CalculateMikk, CalculateLegacyWithSplitTangents }
     public enum ModelImporterMaterialImportMode { None, ImportStandard, ImportViaMaterialDescription }
     [System.Flags]
-    public enum BuildAssetBundleOptions { None = 0 }
+    public enum BuildAssetBundleOptions
+    {
+        None = 0, UncompressedAssetBundle = 1 << 0, DisableWriteTypeTree = 1 << 3, DeterministicAssetBundle = 1 << 4,
+        ForceRebuildAssetBundle = 1 << 5, IgnoreTypeTreeChanges = 1 << 6, AppendHashToAssetBundleName = 1 << 7,
+        ChunkBasedCompression = 1 << 8, StrictMode = 1 << 9, DryRunBuild = 1 << 10, DisableLoadAssetByFileName = 1 << 12,
+        DisableLoadAssetByFileNameWithExtension = 1 << 13
+    }
     public enum BuildTarget { StandaloneWindows, StandaloneOSX }
 
     public class AssetImporter : Object

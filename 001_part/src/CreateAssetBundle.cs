@@ -18,7 +18,7 @@ public class CreateAssetBundle {
         public bool DisableLoadAssetByFileNameWithExtension = false;
     }
     public static BuildAssetBundleOptions MyGetBuildAssetBundleOptions() {
-        int build_assetbundle_options = 0;
+        var build_assetbundle_options = BuildAssetBundleOptions.None;
         var ba_path = System.IO.Path.Combine(Application.dataPath, "../BuildAssetBundleOptions.json");
         if (System.IO.File.Exists(ba_path)) {
             BuildAssetBundleOptionsJson ba_param = JsonUtility.FromJson<BuildAssetBundleOptionsJson>(
@@ -36,29 +36,29 @@ public class CreateAssetBundle {
                 $"BuildAssetBundleOptions.DisableLoadAssetByFileName:{(ba_param.DisableLoadAssetByFileName ? "ON" : "OFF")}\n"+
                 $"BuildAssetBundleOptions.DisableLoadAssetByFileNameWithExtension:{(ba_param.DisableLoadAssetByFileNameWithExtension ? "ON" : "OFF")}\n");
             if (ba_param.UncompressedAssetBundle) {
-                build_assetbundle_options |= (1 << 0); }
+                build_assetbundle_options |= BuildAssetBundleOptions.UncompressedAssetBundle; }
             if (ba_param.DisableWriteTypeTree) {
-                build_assetbundle_options |= (1 << 3); }
+                build_assetbundle_options |= BuildAssetBundleOptions.DisableWriteTypeTree; }
             if (ba_param.DeterministicAssetBundle) {
-                build_assetbundle_options |= (1 << 4); }
+                build_assetbundle_options |= BuildAssetBundleOptions.DeterministicAssetBundle; }
             if (ba_param.ForceRebuildAssetBundle) {
-                build_assetbundle_options |= (1 << 5); }
+                build_assetbundle_options |= BuildAssetBundleOptions.ForceRebuildAssetBundle; }
             if (ba_param.IgnoreTypeTreeChanges) {
-                build_assetbundle_options |= (1 << 6); }
+                build_assetbundle_options |= BuildAssetBundleOptions.IgnoreTypeTreeChanges; }
             if (ba_param.AppendHashToAssetBundleName) {
-                build_assetbundle_options |= (1 << 7); }
+                build_assetbundle_options |= BuildAssetBundleOptions.AppendHashToAssetBundleName; }
             if (ba_param.ChunkBasedCompression) {
-                build_assetbundle_options |= (1 << 8); }
+                build_assetbundle_options |= BuildAssetBundleOptions.ChunkBasedCompression; }
             if (ba_param.StrictMode) {
-                build_assetbundle_options |= (1 << 9); }
+                build_assetbundle_options |= BuildAssetBundleOptions.StrictMode; }
             if (ba_param.DryRunBuild) {
-                build_assetbundle_options |= (1 << 10); }
+                build_assetbundle_options |= BuildAssetBundleOptions.DryRunBuild; }
             if (ba_param.DisableLoadAssetByFileName) {
-                build_assetbundle_options |= (1 << 12); }
+                build_assetbundle_options |= BuildAssetBundleOptions.DisableLoadAssetByFileName; }
             if (ba_param.DisableLoadAssetByFileNameWithExtension) {
-                build_assetbundle_options |= (1 << 13); }
+                build_assetbundle_options |= BuildAssetBundleOptions.DisableLoadAssetByFileNameWithExtension; }
         }
-        return (BuildAssetBundleOptions)build_assetbundle_options;
+        return build_assetbundle_options;
     }
     [System.Serializable]
     public class ModelImporterJson {
@@ -126,7 +126,7 @@ public class CreateAssetBundle {
             default: break;
             }
             switch (im_param.meshOptimizationFlags) {
-            case "Everything":		importer.meshOptimizationFlags = (MeshOptimizationFlags)(-1); break;
+            case "Everything":		importer.meshOptimizationFlags = MeshOptimizationFlags.Everything; break;
             case "PolygonOrder":	importer.meshOptimizationFlags = MeshOptimizationFlags.PolygonOrder; break;
             case "VertexOrder":		importer.meshOptimizationFlags = MeshOptimizationFlags.VertexOrder; break;
             default: break;
