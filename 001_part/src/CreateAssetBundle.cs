@@ -197,7 +197,7 @@ public class CreateAssetBundle {
             importNormals = importer.importNormals.ToString(),
             normalCalculationMode = importer.normalCalculationMode.ToString(),
             normalSmoothingSource = importer.normalSmoothingSource.ToString(),
-            normalSmoothingAngle = (float)importer.normalSmoothingAngle,
+            normalSmoothingAngle = importer.normalSmoothingAngle,
             importTangents = importer.importTangents.ToString(),
             materialImportMode = importer.materialImportMode.ToString()
         };

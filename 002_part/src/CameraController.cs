@@ -62,8 +62,8 @@ public class CameraController : MonoBehaviour
         // 右クリックをしている間
         if (Input.GetMouseButton(1))
         {
-            float horizonDir = (float)(_startMousePosRotation.x - Input.mousePosition.x) / (float)Screen.width;
-            float verticalDir = (float)(_startMousePosRotation.y - Input.mousePosition.y) / (float)Screen.height;
+            float horizonDir = (_startMousePosRotation.x - Input.mousePosition.x) / Screen.width;
+            float verticalDir = (_startMousePosRotation.y - Input.mousePosition.y) / Screen.height;
             // Vertical drag turns about x (pitch) and horizontal drag about y (yaw); a drag across
             // the full screen height turns by _mouseSensitive degrees.
             float horizonRotationDir = _presentCamRotation.x + verticalDir * this._mouseSensitive;
@@ -82,8 +82,8 @@ public class CameraController : MonoBehaviour
         {
             // The offset is from the press point, not the last frame, so holding the mouse still
             // away from that point keeps the camera moving every frame.
-            float horizonDir = (float)(_startMousePosMove.x - Input.mousePosition.x) / (float)Screen.width;
-            float verticalDir = (float)(_startMousePosMove.y - Input.mousePosition.y) / (float)Screen.height;
+            float horizonDir = (_startMousePosMove.x - Input.mousePosition.x) / Screen.width;
+            float verticalDir = (_startMousePosMove.y - Input.mousePosition.y) / Screen.height;
             _camTransform.position -= this._camTransform.right * horizonDir * _mouseMoveAdjust;
             _camTransform.position -= this._camTransform.forward * verticalDir * _mouseMoveAdjust;
         }

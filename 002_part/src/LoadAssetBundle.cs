@@ -43,7 +43,7 @@ public class LoadAssetBundle : MonoBehaviour
                     {
                         // count runs over all models in all bundles, so the third model overall
                         // sits at x = -20 whichever bundle it came from.
-                        GameObject obj = Instantiate(asset, new Vector3(-10 * (float)count, 0, 0), Quaternion.identity);
+                        GameObject obj = Instantiate(asset, new Vector3(-10 * count, 0, 0), Quaternion.identity);
                         count++;
                         obj.tag = "3d_data";
                         // A bundle's file name is listed once per model it holds.
