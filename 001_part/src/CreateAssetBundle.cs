@@ -237,8 +237,8 @@ public class CreateAssetBundle {
         								BuildTarget.StandaloneWindows);
         foreach (var path in paths) {
             var new_path = System.IO.Path.Combine(assetBundleDirectory, path);
-            var new_name = new System.IO.FileInfo(System.IO.Path.Combine(assetBundleDirectory, path.ToLower()));
-            new_name.MoveTo(new_path, true);
+            var built_file = new System.IO.FileInfo(System.IO.Path.Combine(assetBundleDirectory, path.ToLower()));
+            built_file.MoveTo(new_path, true);
         }
 
         Debug.Log($"CreateAssetBundle for OSX.");
@@ -263,8 +263,8 @@ public class CreateAssetBundle {
         								BuildTarget.StandaloneOSX);
         foreach (var path in paths) {
             var new_path = System.IO.Path.Combine(assetBundleDirectory, path);
-            var new_name = new System.IO.FileInfo(System.IO.Path.Combine(assetBundleDirectory, path.ToLower()));
-            new_name.MoveTo(new_path, true);
+            var built_file = new System.IO.FileInfo(System.IO.Path.Combine(assetBundleDirectory, path.ToLower()));
+            built_file.MoveTo(new_path, true);
         }
 
         Debug.Log($"CreateAssetBundle.Exit");

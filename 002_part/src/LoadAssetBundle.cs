@@ -38,8 +38,8 @@ public class LoadAssetBundle : MonoBehaviour
                 else
                 {
                     //表示
-                    var Asset = assetBundle.LoadAllAssets<GameObject>();
-                    foreach (GameObject asset in Asset)
+                    var assets = assetBundle.LoadAllAssets<GameObject>();
+                    foreach (GameObject asset in assets)
                     {
                         // count runs over all models in all bundles, so the third model overall
                         // sits at x = -20 whichever bundle it came from.
