@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
@@ -9,10 +10,14 @@ public class CreateAssetBundleTests
     [Fact]
     public void CreateBuildsAWindowsAndAMacBundlePerModel()
     {
-        Project.Build("Cube.obj", "sub/Ball.fbx", "Tree.dae", "readme.txt");
-        Project.Run(() => { CreateAssetBundle.Create(); return 0; }); // again, over the bundles of the first run
+        Project.Build("Cube.obj", "sub/Ball.fbx", "Island.dae", "readme.txt");
+        // Again, over the bundles of the first run, where lower case turns I into a dotless i.
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("tr-TR");
+        try { Project.Run(() => { CreateAssetBundle.Create(); return 0; }); }
+        finally { CultureInfo.CurrentCulture = culture; }
         var bundles = Directory.GetFiles(Path.Combine(Project.Root, "Assets/AssetBundles")).Select(Path.GetFileName);
-        Assert.Equal(new[] { "Ball.MacAsset", "Ball.WinAsset", "Cube.MacAsset", "Cube.WinAsset", "Tree.MacAsset", "Tree.WinAsset" },
+        Assert.Equal(new[] { "Ball.MacAsset", "Ball.WinAsset", "Cube.MacAsset", "Cube.WinAsset", "Island.MacAsset", "Island.WinAsset" },
                      bundles.OrderBy(n => n, StringComparer.Ordinal));
         Assert.True(File.Exists(Path.Combine(Project.Root, "ModelImporterLatest.json")));
     }

@@ -237,7 +237,7 @@ public class CreateAssetBundle {
         								BuildTarget.StandaloneWindows);
         foreach (var path in paths) {
             var new_path = System.IO.Path.Combine(assetBundleDirectory, path);
-            var built_file = new System.IO.FileInfo(System.IO.Path.Combine(assetBundleDirectory, path.ToLower()));
+            var built_file = new System.IO.FileInfo(System.IO.Path.Combine(assetBundleDirectory, path.ToLowerInvariant()));
             built_file.MoveTo(new_path, true);
         }
 
@@ -263,7 +263,7 @@ public class CreateAssetBundle {
         								BuildTarget.StandaloneOSX);
         foreach (var path in paths) {
             var new_path = System.IO.Path.Combine(assetBundleDirectory, path);
-            var built_file = new System.IO.FileInfo(System.IO.Path.Combine(assetBundleDirectory, path.ToLower()));
+            var built_file = new System.IO.FileInfo(System.IO.Path.Combine(assetBundleDirectory, path.ToLowerInvariant()));
             built_file.MoveTo(new_path, true);
         }
 
